@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class CFX_Demo_RotateCamera : MonoBehaviour {
+
+	public Transform rotationCenter;
+	public static bool rotating = true;
+	public float speed = 30f;
+
+	void Update() {
+		if( rotating )
+			transform.RotateAround(rotationCenter.position, Vector3.up, speed * Time.deltaTime);
+	}
+}
