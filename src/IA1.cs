@@ -134,6 +134,7 @@ public class IA1 : NetworkBehaviour
     {
 		// Respawns at a random start position and clears the flag here and on TankHealth together,
 		// so the respawn runs once.
+		Onz = TankH.Onzero;
 		if(Onz ==true)
 		{
 			int R= Random.Range(0, L);

@@ -128,6 +128,7 @@ public class IA2 : NetworkBehaviour
     {
         // Teleports to a random start position once, clearing both this flag and the one on
         // TankHealth.
+        Onz = TankH.Onzero;
         if (Onz == true)
         {
             int R = Random.Range(0, L);

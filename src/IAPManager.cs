@@ -181,23 +181,27 @@ public class IAPManager : MonoBehaviour, IStoreListener
         }
         else if (String.Equals(args.purchasedProduct.definition.id, Buy300money, StringComparison.Ordinal))
         {
-            EncryptedPlayerPrefs.SetInt("money", EncryptedPlayerPrefs.GetInt("money") + 300);
+            EncryptedPlayerPrefs.SetInt("coins", EncryptedPlayerPrefs.GetInt("coins") + 300);
 
         }
         else if (String.Equals(args.purchasedProduct.definition.id, Buy700money, StringComparison.Ordinal))
         {
-            EncryptedPlayerPrefs.SetInt("money", EncryptedPlayerPrefs.GetInt("money") + 700);
+            EncryptedPlayerPrefs.SetInt("coins", EncryptedPlayerPrefs.GetInt("coins") + 700);
 
         }
         else if (String.Equals(args.purchasedProduct.definition.id, Buy1600money, StringComparison.Ordinal))
         {
-            EncryptedPlayerPrefs.SetInt("money", EncryptedPlayerPrefs.GetInt("money") + 1600);
+            EncryptedPlayerPrefs.SetInt("coins", EncryptedPlayerPrefs.GetInt("coins") + 1600);
 
         }
         else if (String.Equals(args.purchasedProduct.definition.id, Buy3000money, StringComparison.Ordinal))
         {
-            EncryptedPlayerPrefs.SetInt("money", EncryptedPlayerPrefs.GetInt("money") + 3000);
+            EncryptedPlayerPrefs.SetInt("coins", EncryptedPlayerPrefs.GetInt("coins") + 3000);
 
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, RemoveAds, StringComparison.Ordinal))
+        {
+            EncryptedPlayerPrefs.SetInt("noads", 1);
         }
         
 

@@ -1,0 +1,154 @@
+// The start: does Unity's part for a solo match. It builds what the match scene holds, leaves the prefs a visit to the
+// menu leaves, presses Start and the missile button as a player would, runs a few seconds of frames (delivering a
+// collision when a projectile reaches a car), and prints the leaderboard and each car's health.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using UnityStandardAssets.CrossPlatformInput;
+
+static class Program
+{
+    static GameObject Child(GameObject parent, string name)
+    {
+        var g = new GameObject(name);
+        g.transform.SetParent(parent.transform, false);
+        return g;
+    }
+
+    static AudioClip[] Clips(int n) { return Enumerable.Range(0, n).Select(i => new AudioClip { name = "clip" + i }).ToArray(); }
+
+    /// <summary>A car as the prefab holds it: the parts TankHealth shows and hides, its health bar and its sound.</summary>
+    static GameObject Car(string name, out TankHealth health)
+    {
+        GameObject car = Host.Prefab(name);
+        car.tag = "enemy";
+        car.AddComponent<Rigidbody>();
+        car.AddComponent<BoxCollider>();
+        GameObject canvas = Child(car, "HealthCanvas");
+        canvas.AddComponent<Canvas>();
+        health = car.AddComponent<TankHealth>();
+        health.m_HealthCanvas = canvas;
+        health.m_Slider = Child(canvas, "Slider").AddComponent<Slider>();
+        health.m_FillImage = Child(canvas, "Fill").AddComponent<Image>();
+        health.m_ExplosionParticles = Child(car, "Explosion").AddComponent<ParticleSystem>();
+        health.m_explosion = Host.Prefab("ExplosionEffect");
+        health.m_TankRenderers = Child(car, "Renderers");
+        health.m_AimCanvas = Child(car, "AimCanvas");
+        health.m_LeftDustTrail = Child(car, "LeftDust");
+        health.m_RightDustTrail = Child(car, "RightDust");
+        health.m_Manager = car.AddComponent<TankManager>();
+        car.AddComponent<CarName>().pName = name;
+        return car;
+    }
+
+    static void Main()
+    {
+        Host.Reset();
+        EncryptedPlayerPrefs.SetString("Scenes", "Solo");
+        EncryptedPlayerPrefs.SetInt("SelectedCar", 0);
+        PlayerPrefs.SetString("Name", "Player");
+        PlayerPrefs.SetString("Sscene", "city");
+
+        // The scene: start positions, the aim markers, the missile button, music, ads.
+        for (int i = 0; i < 16; i++)
+        {
+            new GameObject("Start" + i).AddComponent<NetworkStartPosition>().transform.position =
+                Quaternion.Euler(0, i * 22.5f, 0) * new Vector3(0, 0, 12);
+        }
+        new GameObject("Aim") { tag = "rotate" };
+        new GameObject("Sphere") { tag = "sphere" }.AddComponent<SpriteRenderer>();
+        GameObject fire = new GameObject("FireButton");
+        fire.AddComponent<ButtonHandler>().Name = "Fire";
+        fire.AddComponent<Image>();
+        MusicManager music = new GameObject("Music").AddComponent<MusicManager>();
+        music.audio = music.gameObject.AddComponent<AudioSource>();
+        music.audioGame = music.gameObject.AddComponent<AudioSource>();
+        music.clips = Clips(5);
+        music.Sceneclips = Clips(4);
+        new GameObject("Ads").AddComponent<unityads>();
+
+        // The player's car: driving, health, name, and a homing missile launcher.
+        TankHealth playerHealth;
+        GameObject car = Car("PlayerCar", out playerHealth);
+        car.AddComponent<MyPlayer>();
+        TankMovement movement = car.AddComponent<TankMovement>();
+        movement.m_MovementAudio = car.AddComponent<AudioSource>();
+        movement.com = Child(car, "CenterOfMass").transform;
+        movement.wheelCol = Enumerable.Range(0, 4).Select(i => Child(car, "Wheel" + i).AddComponent<WheelCollider>()).ToArray();
+        movement.m_LeftDustTrail = Child(car, "LeftTrail").AddComponent<ParticleSystem>();
+        movement.m_RightDustTrail = Child(car, "RightTrail").AddComponent<ParticleSystem>();
+        car.AddComponent<TankShooting>().m_ShootingAudio = car.AddComponent<AudioSource>();
+        GameObject missile = Host.Prefab("Missile");
+        missile.AddComponent<Rigidbody>();
+        MissilePrefab homing = missile.AddComponent<MissilePrefab>();
+        homing.d = 50;
+        homing.missileVelocity = 60;
+        homing.Explosion = Host.Prefab("MissileExplosion").AddComponent<ParticleSystem>();
+        homing.Explosion.gameObject.AddComponent<AudioSource>();
+        MissileLancher launcher = car.AddComponent<MissileLancher>();
+        launcher.hitNumber = 3;
+        launcher.ButtonName = "Fire";
+        launcher.shootPosi = Child(car, "ShootPosition").transform;
+        launcher.missile = missile.GetComponent<Rigidbody>();
+
+        // A bot for the spawner: it roams the start positions and fires at its rivals.
+        TankHealth botHealth;
+        GameObject bot = Car("Bot", out botHealth);
+        IA1 brain = bot.AddComponent<IA1>();
+        brain.index = 1;
+        brain.enemyLookDistance = 40;
+        brain.attackDistance = 20;
+        brain.enemyMovementSpeed = 3;
+        brain.damping = 2;
+        brain.RaduisShooting = 30;
+        brain.ShootingPo = new[] { Child(bot, "Gun").transform };
+        brain.BulletPrefab = Host.Prefab("Bullet");
+        brain.BulletPrefab.AddComponent<Rigidbody>();
+        brain.BulletPrefab.AddComponent<Damage>().d = 5;
+
+        // The network manager with its canvases, as the match scene wires it.
+        GameObject managerObject = new GameObject("NetworkManager");
+        managerObject.SetActive(false);
+        CustomeNetworkManager manager = managerObject.AddComponent<CustomeNetworkManager>();
+        foreach (var field in typeof(CustomeNetworkManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+            field.SetValue(manager, Child(managerObject, field.Name));
+        manager.ClassementText = Child(managerObject, "Classement").AddComponent<Text>();
+        manager.spawn = new GameObject("Spawner").AddComponent<SpawnPrefabs>();
+        manager.spawn.BotPrefabs = new[] { bot };
+        manager.spawnPrefabs.Add(car);
+        managerObject.SetActive(true);
+
+        Host.Frame();
+        manager.StartupHostWifi();
+        Host.Run(1.5f);
+        for (int shot = 0; shot < 3; shot++)
+        {
+            CrossPlatformInputManager.SetButtonDown("Fire");
+            CrossPlatformInputManager.SetButtonUp("Fire");
+            for (int i = 0; i < 40; i++)
+            {
+                Host.Frame();
+                DeliverHits();
+            }
+        }
+        Host.Run(1f);
+
+        manager.PlayersClassement();
+        Console.WriteLine(manager.ClassementText.text);
+        foreach (TankHealth health in UnityEngine.Object.FindObjectsOfType<TankHealth>())
+            Console.WriteLine(health.GetComponent<CarName>().pName + " health " + health.m_CurrentHealth);
+        Console.WriteLine("player missiles left " + EncryptedPlayerPrefs.GetInt("0MissileLancherCount"));
+    }
+
+    /// <summary>Unity's collision detection, reduced to distance: a projectile within 1.5 of another car hits it.</summary>
+    static void DeliverHits()
+    {
+        foreach (Rigidbody projectile in UnityEngine.Object.FindObjectsOfType<Rigidbody>().Where(b => b.GetComponent<CarName>() == null))
+            foreach (CarName car in UnityEngine.Object.FindObjectsOfType<CarName>())
+                if (projectile != null && car.pName != projectile.name.Replace("(Clone)", "")
+                    && Vector3.Distance(projectile.transform.position, car.transform.position) < 1.5f)
+                    projectile.SendMessage("OnCollisionEnter", new Collision(car.gameObject));
+    }
+}

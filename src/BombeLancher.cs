@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BombeLancher : MonoBehaviour
+{
+    public GameObject bombe;
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Networking;
+
+/// <summary>
+/// On the player's car: sends the message left by CustomeNetworkManager.SetMyMessage to every
+/// client, each adding "name: message" to its chat panel.
+/// </summary>
+public class ChatSystem : NetworkBehaviour
+{
+    public void SendMyMessage()
+    {
+        CmdSendMessage(PlayerPrefs.GetString("Message"));
+    }
+
+    [Command]
+    void CmdSendMessage(string message)
+    {
+        RpcMessage_To_Clients(message);
+    }
+
+    [ClientRpc]
+    void RpcMessage_To_Clients(string message)
+    {
+        // Inactive objects included, so a hidden panel still keeps the message.
+        Text chat = FindObjectOfType<CustomeNetworkManager>().ChatPanel.GetComponentInChildren<Text>(true);
+        chat.text += GetComponent<CarName>().pName + ": " + message + "\n";
+    }
+}

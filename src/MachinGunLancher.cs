@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MachinGunLancher : MonoBehaviour
+{
+    public GameObject BulletPrefab;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class mazer : MonoBehaviour
+{
+    public GameObject BulletPrefab;
+}
