@@ -8,9 +8,10 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
 
-static class Program
+/// <summary>The objects the match scene holds, built as the scene and its prefabs wire them.</summary>
+public static class MatchScene
 {
-    static GameObject Child(GameObject parent, string name)
+    public static GameObject Child(GameObject parent, string name)
     {
         var g = new GameObject(name);
         g.transform.SetParent(parent.transform, false);
@@ -19,8 +20,8 @@ static class Program
 
     static AudioClip[] Clips(int n) { return Enumerable.Range(0, n).Select(i => new AudioClip { name = "clip" + i }).ToArray(); }
 
-    /// <summary>A car as the prefab holds it: the parts TankHealth shows and hides, its health bar and its sound.</summary>
-    static GameObject Car(string name, out TankHealth health)
+    /// <summary>A car prefab: the parts TankHealth shows and hides, its health bar, its control and its name.</summary>
+    public static GameObject Car(string name)
     {
         GameObject car = Host.Prefab(name);
         car.tag = "enemy";
@@ -28,7 +29,7 @@ static class Program
         car.AddComponent<BoxCollider>();
         GameObject canvas = Child(car, "HealthCanvas");
         canvas.AddComponent<Canvas>();
-        health = car.AddComponent<TankHealth>();
+        TankHealth health = car.AddComponent<TankHealth>();
         health.m_HealthCanvas = canvas;
         health.m_Slider = Child(canvas, "Slider").AddComponent<Slider>();
         health.m_FillImage = Child(canvas, "Fill").AddComponent<Image>();
@@ -43,35 +44,10 @@ static class Program
         return car;
     }
 
-    static void Main()
+    /// <summary>The player's car prefab: driving, gun audio, and a homing missile launcher on the button "Fire".</summary>
+    public static GameObject PlayerCar()
     {
-        Host.Reset();
-        EncryptedPlayerPrefs.SetString("Scenes", "Solo");
-        EncryptedPlayerPrefs.SetInt("SelectedCar", 0);
-        PlayerPrefs.SetString("Name", "Player");
-        PlayerPrefs.SetString("Sscene", "city");
-
-        // The scene: start positions, the aim markers, the missile button, music, ads.
-        for (int i = 0; i < 16; i++)
-        {
-            new GameObject("Start" + i).AddComponent<NetworkStartPosition>().transform.position =
-                Quaternion.Euler(0, i * 22.5f, 0) * new Vector3(0, 0, 12);
-        }
-        new GameObject("Aim") { tag = "rotate" };
-        new GameObject("Sphere") { tag = "sphere" }.AddComponent<SpriteRenderer>();
-        GameObject fire = new GameObject("FireButton");
-        fire.AddComponent<ButtonHandler>().Name = "Fire";
-        fire.AddComponent<Image>();
-        MusicManager music = new GameObject("Music").AddComponent<MusicManager>();
-        music.audio = music.gameObject.AddComponent<AudioSource>();
-        music.audioGame = music.gameObject.AddComponent<AudioSource>();
-        music.clips = Clips(5);
-        music.Sceneclips = Clips(4);
-        new GameObject("Ads").AddComponent<unityads>();
-
-        // The player's car: driving, health, name, and a homing missile launcher.
-        TankHealth playerHealth;
-        GameObject car = Car("PlayerCar", out playerHealth);
+        GameObject car = Car("PlayerCar");
         car.AddComponent<MyPlayer>();
         TankMovement movement = car.AddComponent<TankMovement>();
         movement.m_MovementAudio = car.AddComponent<AudioSource>();
@@ -92,10 +68,13 @@ static class Program
         launcher.ButtonName = "Fire";
         launcher.shootPosi = Child(car, "ShootPosition").transform;
         launcher.missile = missile.GetComponent<Rigidbody>();
+        return car;
+    }
 
-        // A bot for the spawner: it roams the start positions and fires at its rivals.
-        TankHealth botHealth;
-        GameObject bot = Car("Bot", out botHealth);
+    /// <summary>A bot prefab: it roams the start positions and fires at its rivals.</summary>
+    public static GameObject Bot()
+    {
+        GameObject bot = Car("Bot");
         IA1 brain = bot.AddComponent<IA1>();
         brain.index = 1;
         brain.enemyLookDistance = 40;
@@ -107,8 +86,33 @@ static class Program
         brain.BulletPrefab = Host.Prefab("Bullet");
         brain.BulletPrefab.AddComponent<Rigidbody>();
         brain.BulletPrefab.AddComponent<Damage>().d = 5;
+        return bot;
+    }
 
-        // The network manager with its canvases, as the match scene wires it.
+    /// <summary>Sixteen start positions on a circle, the aim markers, the missile button, music and ads.</summary>
+    public static void Level()
+    {
+        for (int i = 0; i < 16; i++)
+        {
+            new GameObject("Start" + i).AddComponent<NetworkStartPosition>().transform.position =
+                Quaternion.Euler(0, i * 22.5f, 0) * new Vector3(0, 0, 12);
+        }
+        new GameObject("Aim") { tag = "rotate" };
+        new GameObject("Sphere") { tag = "sphere" }.AddComponent<SpriteRenderer>();
+        GameObject fire = new GameObject("FireButton");
+        fire.AddComponent<ButtonHandler>().Name = "Fire";
+        fire.AddComponent<Image>();
+        MusicManager music = new GameObject("Music").AddComponent<MusicManager>();
+        music.audio = music.gameObject.AddComponent<AudioSource>();
+        music.audioGame = music.gameObject.AddComponent<AudioSource>();
+        music.clips = Clips(5);
+        music.Sceneclips = Clips(4);
+        new GameObject("Ads").AddComponent<unityads>();
+    }
+
+    /// <summary>The network manager with its canvases and spawner; its Start runs on the next frame.</summary>
+    public static CustomeNetworkManager Manager(GameObject[] cars, GameObject[] bots)
+    {
         GameObject managerObject = new GameObject("NetworkManager");
         managerObject.SetActive(false);
         CustomeNetworkManager manager = managerObject.AddComponent<CustomeNetworkManager>();
@@ -116,9 +120,34 @@ static class Program
             field.SetValue(manager, Child(managerObject, field.Name));
         manager.ClassementText = Child(managerObject, "Classement").AddComponent<Text>();
         manager.spawn = new GameObject("Spawner").AddComponent<SpawnPrefabs>();
-        manager.spawn.BotPrefabs = new[] { bot };
-        manager.spawnPrefabs.Add(car);
+        manager.spawn.BotPrefabs = bots;
+        manager.spawnPrefabs.AddRange(cars);
         managerObject.SetActive(true);
+        return manager;
+    }
+
+    /// <summary>Unity's collision detection, reduced to distance: a projectile within 1.5 of another car hits it.</summary>
+    public static void DeliverHits()
+    {
+        foreach (Rigidbody projectile in UnityEngine.Object.FindObjectsOfType<Rigidbody>().Where(b => b.GetComponent<CarName>() == null))
+            foreach (CarName car in UnityEngine.Object.FindObjectsOfType<CarName>())
+                if (projectile != null && car.pName != projectile.name.Replace("(Clone)", "")
+                    && Vector3.Distance(projectile.transform.position, car.transform.position) < 1.5f)
+                    projectile.SendMessage("OnCollisionEnter", new Collision(car.gameObject));
+    }
+}
+
+static class Program
+{
+    static void Main()
+    {
+        Host.Reset();
+        EncryptedPlayerPrefs.SetString("Scenes", "Solo");
+        EncryptedPlayerPrefs.SetInt("SelectedCar", 0);
+        PlayerPrefs.SetString("Name", "Player");
+        PlayerPrefs.SetString("Sscene", "city");
+        MatchScene.Level();
+        CustomeNetworkManager manager = MatchScene.Manager(new[] { MatchScene.PlayerCar() }, new[] { MatchScene.Bot() });
 
         Host.Frame();
         manager.StartupHostWifi();
@@ -130,7 +159,7 @@ static class Program
             for (int i = 0; i < 40; i++)
             {
                 Host.Frame();
-                DeliverHits();
+                MatchScene.DeliverHits();
             }
         }
         Host.Run(1f);
@@ -140,15 +169,5 @@ static class Program
         foreach (TankHealth health in UnityEngine.Object.FindObjectsOfType<TankHealth>())
             Console.WriteLine(health.GetComponent<CarName>().pName + " health " + health.m_CurrentHealth);
         Console.WriteLine("player missiles left " + EncryptedPlayerPrefs.GetInt("0MissileLancherCount"));
-    }
-
-    /// <summary>Unity's collision detection, reduced to distance: a projectile within 1.5 of another car hits it.</summary>
-    static void DeliverHits()
-    {
-        foreach (Rigidbody projectile in UnityEngine.Object.FindObjectsOfType<Rigidbody>().Where(b => b.GetComponent<CarName>() == null))
-            foreach (CarName car in UnityEngine.Object.FindObjectsOfType<CarName>())
-                if (projectile != null && car.pName != projectile.name.Replace("(Clone)", "")
-                    && Vector3.Distance(projectile.transform.position, car.transform.position) < 1.5f)
-                    projectile.SendMessage("OnCollisionEnter", new Collision(car.gameObject));
     }
 }
