@@ -3,6 +3,7 @@
 // collision when a projectile reaches a car), and prints the leaderboard and each car's health.
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
@@ -116,7 +117,7 @@ public static class MatchScene
         GameObject managerObject = new GameObject("NetworkManager");
         managerObject.SetActive(false);
         CustomeNetworkManager manager = managerObject.AddComponent<CustomeNetworkManager>();
-        foreach (var field in typeof(CustomeNetworkManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+        foreach (var field in typeof(CustomeNetworkManager).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(f => f.FieldType == typeof(GameObject)))
             field.SetValue(manager, Child(managerObject, field.Name));
         manager.ClassementText = Child(managerObject, "Classement").AddComponent<Text>();
         manager.spawn = new GameObject("Spawner").AddComponent<SpawnPrefabs>();

@@ -12,7 +12,6 @@ namespace GameWebServer
 {
     public class GameServer : IDisposable
     {
-        const int MaxBody = 4096, MaxPosts = 1000;
         readonly List<(string Room, string Port, string Players)> posts = new List<(string, string, string)>();
         HttpListener listener;
         Thread thread;
@@ -23,7 +22,7 @@ namespace GameWebServer
         /// <summary>"http://127.0.0.1:PORT", set by Start.</summary>
         public string Url { get; private set; }
 
-        /// <summary>The forms posted to /Server.php, oldest first (the last 1000 at most).</summary>
+        /// <summary>The forms posted to /Server.php, oldest first.</summary>
         public (string Room, string Port, string Players)[] Posts
         {
             get { lock (posts) return posts.ToArray(); }
@@ -31,25 +30,13 @@ namespace GameWebServer
 
         public void Start()
         {
-            for (int tries = 0; listener == null; tries++)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                HttpListener l = new HttpListener();
-                l.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                try
-                {
-                    l.Start();
-                    listener = l;
-                    Url = "http://127.0.0.1:" + port;
-                }
-                catch (HttpListenerException) when (tries < 5)
-                {
-                    l.Close();
-                }
-            }
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            listener = new HttpListener();
+            listener.Prefixes.Add(Url + "/");
+            listener.Start();
             HttpListener started = listener;
             thread = new Thread(() => Serve(started)) { IsBackground = true };
             thread.Start();
@@ -85,15 +72,9 @@ namespace GameWebServer
             string path = c.Request.Url.AbsolutePath;
             if (path == "/Server.php")
             {
-                char[] body = new char[MaxBody];
-                int n = new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadBlock(body, 0, MaxBody);
-                var form = HttpUtility.ParseQueryString(new string(body, 0, n));
+                var form = HttpUtility.ParseQueryString(new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd());
                 lock (posts)
                 {
-                    if (posts.Count == MaxPosts)
-                    {
-                        posts.RemoveAt(0);
-                    }
                     posts.Add((form["RoomPost"], form["PortPost"], form["PlayersPost"]));
                 }
             }
