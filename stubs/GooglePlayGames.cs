@@ -34,15 +34,7 @@ namespace GooglePlayGames
 
     public class PlayGamesUserProfile
     {
-        protected PlayGamesUserProfile(string displayName, string playerId, string avatarUrl)
-        {
-            userName = displayName;
-            id = playerId;
-            AvatarURL = avatarUrl;
-        }
-        public string userName { get; }
-        public string id { get; }
-        public string AvatarURL { get; }
+        protected PlayGamesUserProfile(string displayName, string playerId, string avatarUrl) { }
     }
 }
 
