@@ -227,8 +227,8 @@ public class CarTests : GameTest
         Transform near = Car("Near").transform;
         Press("Fire");
         Transform missile = Find<MissilePrefab>(m => true).transform;
-        near.position = missile.position + missile.right * 10;
-        Car("Far").transform.position = missile.position - missile.right * 30;
+        near.position = missile.position + (missile.rotation * Vector3.right) * 10;
+        Car("Far").transform.position = missile.position - (missile.rotation * Vector3.right) * 30;
         Func<float> off = () => Quaternion.Angle(missile.rotation, Quaternion.LookRotation(near.position - missile.position));
         float angle = off();
         Host.Run(0.4f);

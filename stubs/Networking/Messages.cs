@@ -14,7 +14,6 @@ namespace UnityEngine.Networking
 
         public void Write(byte value) { stream.WriteByte(value); }
         public void Write(short value) { Bytes(BitConverter.GetBytes(value)); }
-        public void Write(int value) { Bytes(BitConverter.GetBytes(value)); }
         public void Write(float value) { Bytes(BitConverter.GetBytes(value)); }
         public void Write(bool value) { Write((byte)(value ? 1 : 0)); }
         public void Write(string value)
@@ -52,7 +51,6 @@ namespace UnityEngine.Networking
             return data[position++];
         }
         public short ReadInt16() { return BitConverter.ToInt16(Take(2), 0); }
-        public int ReadInt32() { return BitConverter.ToInt32(Take(4), 0); }
         public float ReadSingle() { return BitConverter.ToSingle(Take(4), 0); }
         public bool ReadBoolean() { return ReadByte() != 0; }
         public string ReadString() { return Encoding.UTF8.GetString(Take(BitConverter.ToUInt16(Take(2), 0))); }

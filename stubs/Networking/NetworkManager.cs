@@ -91,11 +91,9 @@ namespace UnityEngine.Networking
         public int networkPort = 7777;
         public GameObject playerPrefab;
         public List<GameObject> spawnPrefabs = new List<GameObject>();
-        public bool autoCreatePlayer = true;
         public NetworkMatch matchMaker;
         [System.NonSerialized] public NetworkClient client;
 
-        public bool isNetworkActive { get { return NetworkServer.active || NetworkClient.active; } }
         public int numPlayers { get { return NetworkServer.connections.Count(c => c.player != null); } }
 
         internal static void ResetAll()
@@ -153,7 +151,7 @@ namespace UnityEngine.Networking
 
         public virtual void OnClientConnect(NetworkConnection conn)
         {
-            if (autoCreatePlayer && client != null && client.isConnected) OnServerAddPlayer(client.toServer, 0);
+            if (client != null && client.isConnected) OnServerAddPlayer(client.toServer, 0);
         }
 
         /// <summary>Spawns playerPrefab at a start position as the connection's player.</summary>

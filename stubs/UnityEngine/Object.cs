@@ -30,8 +30,6 @@ namespace UnityEngine
         {
             if (!ReferenceEquals(obj, null)) Scene.pendingDestroys.Add(new KeyValuePair<Object, double>(obj, Host.now + t));
         }
-        public static void DestroyImmediate(Object obj) { Scene.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Scene.Clone(original, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Scene.Clone(original, position, rotation); }
