@@ -58,33 +58,4 @@ public class CarName : NetworkBehaviour
         get { return kills; }
         set { SetSyncVar<int>(value, ref kills, 2u); }
     }
-
-    // Same layout as TankHealth: all values when forceAll, otherwise the dirty mask then the changed
-    // values. Bit 1 is pName, 2 is kills.
-    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
-    {
-        uint bits = forceAll ? 3u : syncVarDirtyBits;
-        if (!forceAll)
-            writer.WritePackedUInt32(bits);
-        if ((bits & 1u) != 0)
-            writer.Write(pName ?? string.Empty);
-        if ((bits & 2u) != 0)
-            writer.WritePackedUInt32((uint)kills);
-        return bits != 0;
-    }
-
-    public override void OnDeserialize(NetworkReader reader, bool initialState)
-    {
-        uint bits = initialState ? 3u : reader.ReadPackedUInt32();
-        if ((bits & 1u) != 0)
-        {
-            string n = reader.ReadString();
-            if (initialState)
-                pName = n;
-            else
-                OnChangeName(n);
-        }
-        if ((bits & 2u) != 0)
-            kills = (int)reader.ReadPackedUInt32();
-    }
 }
