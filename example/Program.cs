@@ -1,6 +1,6 @@
 // The start: does Unity's part for a solo match. It builds what the match scene holds, leaves the prefs a visit to the
-// menu leaves, presses Start and the missile button as a player would, runs a few seconds of frames (delivering a
-// collision when a projectile reaches a car), and prints the leaderboard and each car's health.
+// menu leaves, presses Start, aims with the stick and presses the missile button as a player would, runs a few seconds
+// of frames (delivering a collision when a projectile reaches a car), and prints the leaderboard and each car's health.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -78,6 +78,9 @@ public static class MatchScene
         GameObject bot = Car("Bot");
         IA1 brain = bot.AddComponent<IA1>();
         brain.index = 1;
+        // Far, as the prefab holds them: a kind of rival not yet seen doesn't block the others.
+        brain.fpsTargetDistance = brain.fpsTargetDistance1 = brain.fpsTargetDistance2 = brain.fpsTargetDistance3 = 1000;
+        brain.playertargetdistance = 1000;
         brain.enemyLookDistance = 40;
         brain.attackDistance = 20;
         brain.enemyMovementSpeed = 3;
@@ -90,7 +93,7 @@ public static class MatchScene
         return bot;
     }
 
-    /// <summary>Sixteen start positions on a circle, the aim markers, the missile button, music and ads.</summary>
+    /// <summary>Sixteen start positions on a circle, the aim marker with its sphere ahead, the missile button, music and ads.</summary>
     public static void Level()
     {
         for (int i = 0; i < 16; i++)
@@ -98,8 +101,10 @@ public static class MatchScene
             new GameObject("Start" + i).AddComponent<NetworkStartPosition>().transform.position =
                 Quaternion.Euler(0, i * 22.5f, 0) * new Vector3(0, 0, 12);
         }
-        new GameObject("Aim") { tag = "rotate" };
-        new GameObject("Sphere") { tag = "sphere" }.AddComponent<SpriteRenderer>();
+        GameObject sphere = Child(new GameObject("Aim") { tag = "rotate" }, "Sphere");
+        sphere.tag = "sphere";
+        sphere.transform.localPosition = new Vector3(0, 0, 5);
+        sphere.AddComponent<SpriteRenderer>();
         GameObject fire = new GameObject("FireButton");
         fire.AddComponent<ButtonHandler>().Name = "Fire";
         fire.AddComponent<Image>();
@@ -140,6 +145,17 @@ public static class MatchScene
 
 static class Program
 {
+    static Transform Car(string name) { return UnityEngine.Object.FindObjectsOfType<CarName>().First(c => c.pName == name).transform; }
+
+    static void Play(int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Host.Frame();
+            MatchScene.DeliverHits();
+        }
+    }
+
     static void Main()
     {
         Host.Reset();
@@ -155,13 +171,16 @@ static class Program
         Host.Run(1.5f);
         for (int shot = 0; shot < 3; shot++)
         {
+            // Turns the car to the bot with the stick, lets go of it and fires.
+            Vector3 toBot = (Car("Bot").position - Car("Player").position).normalized;
+            CrossPlatformInputManager.SetAxis("Horizontal", toBot.x);
+            CrossPlatformInputManager.SetAxis("Vertical", toBot.z);
+            Play(25);
+            CrossPlatformInputManager.SetAxis("Horizontal", 0);
+            CrossPlatformInputManager.SetAxis("Vertical", 0);
             CrossPlatformInputManager.SetButtonDown("Fire");
             CrossPlatformInputManager.SetButtonUp("Fire");
-            for (int i = 0; i < 40; i++)
-            {
-                Host.Frame();
-                MatchScene.DeliverHits();
-            }
+            Play(40);
         }
         Host.Run(1f);
 

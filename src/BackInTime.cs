@@ -83,7 +83,7 @@ public class BackInTime : NetworkBehaviour {
 
         if (CrossPlatformInputManager.GetButtonUp(ButtonName))
         {
-            if (EncryptedPlayerPrefs.GetInt(numero + "BackInTimeCount") > 0)
+            if (EncryptedPlayerPrefs.GetInt(numero + "BackInTimeCount") >= 0)
             {
                 CmdStopBackInTime();
             }

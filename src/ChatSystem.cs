@@ -4,13 +4,18 @@ using UnityEngine.Networking;
 
 /// <summary>
 /// On the player's car: sends the message left by CustomeNetworkManager.SetMyMessage to every
-/// client, each adding "name: message" to its chat panel.
+/// client, each adding "name: message" to its chat panel. A message is sent once, then cleared, so
+/// sending again with nothing new typed sends nothing.
 /// </summary>
 public class ChatSystem : NetworkBehaviour
 {
     public void SendMyMessage()
     {
-        CmdSendMessage(PlayerPrefs.GetString("Message"));
+        string message = PlayerPrefs.GetString("Message");
+        if (message == string.Empty)
+            return;
+        PlayerPrefs.SetString("Message", string.Empty);
+        CmdSendMessage(message);
     }
 
     [Command]

@@ -145,6 +145,7 @@ public class UpgradeWeonds : MonoBehaviour
         if (car.GetComponent<Invisible>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "InvisibleValidation") > 0 && EncryptedPlayerPrefs.GetFloat(numeroCar + "InvisibleTime") < 10)
         {
             EncryptedPlayerPrefs.SetFloat(numeroCar + "InvisibleTime", EncryptedPlayerPrefs.GetFloat(numeroCar + "InvisibleTime") + 1);
+            EncryptedPlayerPrefs.SetFloat(numeroCar + "InvisibleSaveTime", EncryptedPlayerPrefs.GetFloat(numeroCar + "InvisibleSaveTime") + 1);
         }
 
         if (car.GetComponent<ShellLancher>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "ShellLancherValidation") > 0 && EncryptedPlayerPrefs.GetFloat(numeroCar + "BombeDamage") < 150)

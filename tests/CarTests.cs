@@ -51,9 +51,16 @@ public class CarTests : GameTest
     static Vector3[] Starts() { return All<NetworkStartPosition>().Select(s => s.transform.position).ToArray(); }
 
     [Fact]
-    public void StickDrivesAllWheelsBelowTopSpeedsShowsSphereAndSwapsEngineClips()
+    public void StickSteersTheCarToTheAimDrivesAllWheelsBelowTopSpeedsShowsSphereAndSwapsEngineClips()
     {
         GameObject car = Match(null);
+        foreach (var (x, z, seconds, heading) in new[] { (0.6f, 0.8f, 1f, 36.9f), (-0.8f, -0.6f, 2f, 233.1f), (0f, 0f, 0.04f, 233.1f) })
+        {
+            CrossPlatformInputManager.SetAxis("Horizontal", x);
+            CrossPlatformInputManager.SetAxis("Vertical", z);
+            Host.Run(seconds);
+            Assert.InRange(car.transform.eulerAngles.y, heading - 0.1f, heading + 0.1f);
+        }
         TankMovement m = car.GetComponent<TankMovement>();
         AudioSource audio = m.m_MovementAudio;
         m.m_EngineIdling = audio.clip = new AudioClip();
@@ -196,10 +203,10 @@ public class CarTests : GameTest
     [Fact]
     public void UpgradeMissileChoosesWhichPrefTheMissileHitDeals()
     {
-        foreach (int level in new[] { 2, 1 })
+        foreach (int level in new[] { 2, 0 })
         {
             Host.Reset();
-            EncryptedPlayerPrefs.SetInt("4UpgradeMissile", level);
+            if (level > 0) EncryptedPlayerPrefs.SetInt("4UpgradeMissile", level);
             Match(p =>
             {
                 MissileLancher launcher = p.GetComponent<MissileLancher>();
@@ -209,6 +216,7 @@ public class CarTests : GameTest
                 straight.d = 30;
                 straight.Explosion = Fx("Missile3Explosion");
             }, MatchScene.Car("Bot"));
+            Assert.Equal(level == 2 ? 2 : 1, Pref("4UpgradeMissile"));
             Press("Fire");
             MissilePrefab missile = Find<MissilePrefab>(m => true);
             TankHealth bot = Car("Bot").GetComponent<TankHealth>();
@@ -294,8 +302,27 @@ public class CarTests : GameTest
     }
 
     [Fact]
-    public void InvisibleHidesThePartsForItsTimeThenShowsThemWithOneParticle()
+    public void InvisibleHidesThePartsForItsUpgradedTimeEachTimeThenShowsThemWithOneParticle()
     {
+        // In the garage, invisibility of 1 s is upgraded once.
+        EncryptedPlayerPrefs.SetInt("0InvisibleValidation", 1);
+        EncryptedPlayerPrefs.SetInt("0InvisibleCount", 2);
+        EncryptedPlayerPrefs.SetFloat("0InvisibleTime", 1);
+        EncryptedPlayerPrefs.SetFloat("0InvisibleSaveTime", 1);
+        EncryptedPlayerPrefs.SetInt("coins", 100);
+        GameObject garage = new GameObject("Garage car");
+        garage.AddComponent<GrabGround>();
+        garage.AddComponent<Invisible>().enabled = false;
+        UpgradeWeonds panel = new GameObject("Upgrades").AddComponent<UpgradeWeonds>();
+        panel.prices = new[] { 100 };
+        panel.text = panel.gameObject.AddComponent<Text>();
+        panel.priceText = panel.text;
+        panel.UpgradeMissileButton = new GameObject("UpgradeMissile");
+        Host.Frame();
+        panel.UpgradeNumberClick();
+        Object.Destroy(garage);
+        Object.Destroy(panel.gameObject);
+
         GameObject parts = Match(p =>
         {
             Invisible invisible = p.AddComponent<Invisible>();
@@ -306,13 +333,16 @@ public class CarTests : GameTest
             invisible.composant = new[] { p.GetComponent<TankHealth>().m_TankRenderers };
             invisible.Hiden = new GameObject[0];
         }).GetComponent<TankHealth>().m_TankRenderers;
-        Press("Hide");
-        Host.Run(0.9f);
-        Assert.False(parts.activeSelf);
-        Host.Run(0.2f);
-        Assert.True(parts.activeSelf);
+        for (int left = 1; left >= 0; left--)
+        {
+            Press("Hide");
+            Host.Run(1.9f);
+            Assert.False(parts.activeSelf);
+            Host.Run(0.2f);
+            Assert.True(parts.activeSelf);
+            Assert.Equal(left, Pref("0InvisibleCount"));
+        }
         Assert.Single(Named("Smoke(Clone)"));
-        Assert.Equal(1, Pref("0InvisibleCount"));
         Assert.Empty(Host.Exceptions);
     }
 
@@ -349,6 +379,19 @@ public class CarTests : GameTest
         CrossPlatformInputManager.SetButtonUp("Back");
         Host.Frame();
         Assert.Equal(Color.blue, body.color);
+
+        // The last charge: released before the recorded points run out, the rewind stops there.
+        t.position = new Vector3(4, 0, 4);
+        Host.Run(0.7f);
+        t.position = new Vector3(5, 0, 5);
+        Host.Run(0.7f);
+        t.position = Vector3.zero;
+        CrossPlatformInputManager.SetButtonDown("Back");
+        Host.Frame();
+        CrossPlatformInputManager.SetButtonUp("Back");
+        Host.Frame();
+        Host.Run(0.1f);
+        Assert.Equal((new Vector3(5, 0, 5), Color.blue, 0), (t.position, body.color, Pref("0BackInTimeCount")));
         Assert.Empty(Host.Exceptions);
     }
 

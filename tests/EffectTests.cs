@@ -6,17 +6,22 @@ using Xunit;
 public class EffectTests : GameTest
 {
     [Fact]
-    public void ShurikenEffectIsDestroyedOrOnlyDeactivatedAtTheCheckAfterItsParticlesStop()
+    public void ShurikenEffectIsDestroyedOrOnlyDeactivatedAtTheCheckAfterItsAndItsChildrensParticlesStop()
     {
         foreach (bool onlyDeactivate in new[] { false, true })
         {
             var effect = new GameObject("Effect").AddComponent<CFX_AutoDestructShuriken>();
             effect.OnlyDeactivate = onlyDeactivate;
             GameObject g = effect.gameObject;
+            ParticleSystem sparks = MatchScene.Child(g, "Sparks").AddComponent<ParticleSystem>();
             g.GetComponent<ParticleSystem>().Play();
+            sparks.Play();
             Host.Run(0.8f);
             g.GetComponent<ParticleSystem>().Stop();
-            Host.Run(0.1f);
+            Host.Run(0.3f);
+            Assert.True(g != null && g.activeSelf);
+            sparks.Stop();
+            Host.Run(0.3f);
             Assert.True(g != null && g.activeSelf);
             Host.Run(0.2f);
             Assert.Equal(onlyDeactivate, g != null);

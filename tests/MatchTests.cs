@@ -192,6 +192,8 @@ public class MatchTests : GameTest
         }
         m.SendMessageFromCustomNetwork();
         Assert.Equal("", input.text);
+        m.SetMyMessage(input);
+        m.SendMessageFromCustomNetwork();
         input.text = "codealpha!";
         m.SetMyMessage(input);
         m.SendMessageFromCustomNetwork();

@@ -16,6 +16,7 @@ public class StartTests : GameTest
         string text = output.ToString();
         Assert.Contains("PLAYERS 2", text);
         Assert.Contains("<color=yellow>Player</color>", text);
+        Assert.Matches(@"Player health 1\d\d\b", text);
         Assert.Matches(@"Bot health (0|50|100|150)\b", text);
         Assert.Contains("player missiles left 0", text);
         Assert.Empty(Host.Exceptions);

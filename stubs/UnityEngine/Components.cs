@@ -73,7 +73,11 @@ namespace UnityEngine
         public void Play() { playing = true; }
         public void Stop() { playing = false; }
         public void Clear() { }
-        public bool IsAlive(bool withChildren = true) { return playing; }
+        /// <summary>With withChildren, a particle system among its children that plays keeps it alive too.</summary>
+        public bool IsAlive(bool withChildren = true)
+        {
+            return playing || withChildren && GetComponentsInChildren<ParticleSystem>().Any(child => child.playing);
+        }
     }
 
     public class AudioClip : Object { }
