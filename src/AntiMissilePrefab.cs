@@ -113,7 +113,8 @@ public class AntiMissilePrefab : NetworkBehaviour
         }
 
         shoot = true;
-        EncryptedPlayerPrefs.SetInt(numero + "AntiMissilePrefabCount", EncryptedPlayerPrefs.GetInt(numero + "AntiMissilePrefabCount") - 1);
+        if (isLocalPlayer)
+            EncryptedPlayerPrefs.SetInt(numero + "AntiMissilePrefabCount", EncryptedPlayerPrefs.GetInt(numero + "AntiMissilePrefabCount") - 1);
     }
 
     void InstantiationParticle()

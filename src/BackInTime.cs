@@ -59,7 +59,7 @@ public class BackInTime : NetworkBehaviour {
         col = mat.color;
         Init();
         InvokeRepeating("RefreshImage", 0, 1);
-        InvokeRepeating("RecordSomeTime", 0.5f, 0.65f);
+        InvokeRepeating("RecordSomeTime", 0.5f, Time.fixedDeltaTime);
     }
 	
 	// Update is called once per frame

@@ -190,6 +190,7 @@ public class ColorMenu : MonoBehaviour {
         PlayerPrefs.SetString(ConvertClickToGrabGround() + "ResetColor", "No");
         switch (EncryptedPlayerPrefs.GetInt("click"))
         {
+            case 0:
             case 1:
                 SetUpColor(false, false, false, PlayerPrefs.GetInt("MColor"));
                 break;

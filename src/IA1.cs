@@ -56,6 +56,7 @@ public class IA1 : NetworkBehaviour
     void findclosest()
     {
       tMin = null;
+      fpsTargetDistance = Mathf.Infinity;
       var currentPos = transform.position;
        
         fpsTarget = GameObject.FindGameObjectsWithTag("enemy");

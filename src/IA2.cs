@@ -51,6 +51,7 @@ public class IA2 : NetworkBehaviour
     void findclosest()
     {
         tMin = null;
+        fpsTargetDistance = Mathf.Infinity;
         var currentPos = transform.position;
 
         fpsTarget = GameObject.FindGameObjectsWithTag("enemy");

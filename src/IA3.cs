@@ -42,6 +42,7 @@ public class IA3 : MonoBehaviour
     void findclosest()
     {
         tMin = null;
+        fpsTargetDistance = Mathf.Infinity;
         var currentPos = transform.position;
 
         fpsTarget = GameObject.FindGameObjectsWithTag("enemy");

@@ -55,7 +55,7 @@ public class Invisible : NetworkBehaviour {
 
 			
 			if (EncryptedPlayerPrefs.GetInt (numero + "InvisibleValidation") != 0) {
-				if (EncryptedPlayerPrefs.GetInt (numero + "InvisibleCount") > 0) {
+				if (EncryptedPlayerPrefs.GetInt (numero + "InvisibleCount") > 0 && !ok) {
 					audios.volume = 0.7f;
 					audios.clip = clip;
 					audios.Play ();

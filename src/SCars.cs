@@ -278,7 +278,7 @@ public class SCars : NetworkBehaviour
         // Cooldown falls by 0.2 per call while calls come every 0.05 s. With FireCoolDown at 0.42,
         // firing recurs about every third call, roughly 0.15 s.
         FireCoolDownLeft -= 0.2f;
-		  if (FireCoolDownLeft <=0 && dir.magnitude <= Range && OnP == false )
+		  if (FireCoolDownLeft <=0 && Target != null && dir.magnitude <= Range && OnP == false )
 		  	{
 		  		FireCoolDownLeft = FireCoolDown;
      

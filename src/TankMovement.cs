@@ -39,6 +39,7 @@ public class TankMovement : NetworkBehaviour {
     private void Awake()
     {
         m_Rigidbody = GetComponent<Rigidbody>();
+        m_OriginalConstrains = m_Rigidbody.constraints;
     }
 
     private void Start()

@@ -47,8 +47,8 @@ public class UpgradeWeonds : MonoBehaviour
     {
         menu = FindObjectOfType<MenuScript>(); //menu principal, necessaire pour ouvrir le shop
 
-        // Hidden at startup. Only the UpgradeMissile == 1 branches in AffichageUpdgrade turn it
-        // back on, once Missile3 has reached 50.
+        // Hidden at startup and on each refresh. Only the UpgradeMissile == 1 branches in
+        // AffichageUpdgrade turn it back on, once Missile3 has reached 50.
         UpgradeMissileButton.SetActive(false); //desactive le bouton d'amelioration des missiles
 
         // Runs immediately, then every 0.38 s. The vehicle is searched for again on each call, so
@@ -341,15 +341,15 @@ public class UpgradeWeonds : MonoBehaviour
     {
         // Cleared before the null check, so with no vehicle the list stays empty.
         WepondsName.Clear();//vider la liste des noms d'armes amélioré
+        UpgradeMissileButton.SetActive(false);
         if (car == null)//si pas de voiture
         {
             return;//ne rien faire
         }
 
-        // Unlike Modification, the display does not check the "Validation" keys. A locked weapon
-        // still gets a line, and that line counts as not maxed when the button state is worked
-        // out.
-        if (car.GetComponent<MGRotate>() != null)//Si les composant MGRotate existe
+        // Like Modification, the display checks the "Validation" keys, so a locked weapon gets no
+        // line and cannot keep the upgrade button on.
+        if (car.GetComponent<MGRotate>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "MGRotateValidation") > 0)//Si les composant MGRotate existe
         {
             // The caps and keys here must match Modification. Otherwise a line may show MAX while
             // purchases still raise the stat, or the reverse.
@@ -359,7 +359,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Machine Gun : MAX");//ajout de MAX a la liste
         }
 
-        if (car.GetComponent<BombeLancher>() != null)//idem
+        if (car.GetComponent<BombeLancher>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "BombeLancherValidation") > 0)//idem
         {
             if (car.GetComponent<BombeLancher>().bombe.GetComponent<BombeDamage>() != null)
             {
@@ -379,7 +379,7 @@ public class UpgradeWeonds : MonoBehaviour
 
         }
 
-        if (car.GetComponent<tower>() != null)//idem
+        if (car.GetComponent<tower>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "towerValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "Damage") < 50)
                 WepondsName.Add("Laser Gun : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "Damage"));
@@ -387,7 +387,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Laser Gun : MAX");
         }
 
-        if (car.GetComponent<MachineBombLancher>() != null)//idem
+        if (car.GetComponent<MachineBombLancher>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "MachineBombLancherValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "BHit") < 150)
                 WepondsName.Add("Machine Bombe Launcher : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "BHit"));
@@ -395,7 +395,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Machine Bombe Launcher : MAX");
         }
 
-        if (car.GetComponent<TwinMachinGun>() != null)//idem
+        if (car.GetComponent<TwinMachinGun>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "TwinMachinGunValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "Missile3") < 50)
                 WepondsName.Add("Twin Machine Gun : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "Missile3"));
@@ -403,7 +403,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Twin Machine Gun : MAX");
         }
 
-        if (car.GetComponent<TwinBomb>() != null)//idem
+        if (car.GetComponent<TwinBomb>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "TwinBombValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "BombeCount") < 150)
                 WepondsName.Add("Twin Bombe Launcher : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "BombeCount"));
@@ -411,7 +411,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Twin Bombe Launcher : MAX");
         }
 
-        if (car.GetComponent<Invisible>() != null)//idem
+        if (car.GetComponent<Invisible>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "InvisibleValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "InvisibleTime") < 10)
                 WepondsName.Add("Invisible Time : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "InvisibleTime"));
@@ -419,7 +419,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Invisible Time : MAX");
         }
 
-        if (car.GetComponent<ShellLancher>() != null)//idem
+        if (car.GetComponent<ShellLancher>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "ShellLancherValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "BombeDamage") < 150)
                 WepondsName.Add("Mines Launcher : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "BombeDamage"));
@@ -427,7 +427,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Mines Launcher : MAX");
         }
 
-        if (car.GetComponent<shield>() != null)//idem
+        if (car.GetComponent<shield>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "ShieldValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "ShieldDamage") < 100)
                 WepondsName.Add("Shield : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "ShieldDamage"));
@@ -436,7 +436,7 @@ public class UpgradeWeonds : MonoBehaviour
         }
 
 
-        if (car.GetComponent<RefellLancher>() != null)//idem
+        if (car.GetComponent<RefellLancher>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "RefellLancherValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "Shell") < 150)
                 WepondsName.Add("Rafael : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "Shell"));
@@ -444,7 +444,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Rafael : MAX");
         }
 
-        if (car.GetComponent<mazer>() != null)//idem
+        if (car.GetComponent<mazer>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "mazerValidation") > 0)//idem
         {
             if (car.GetComponent<mazer>().BulletPrefab.GetComponent<ShellExplosion>() != null)
             {
@@ -463,7 +463,7 @@ public class UpgradeWeonds : MonoBehaviour
             }
         }
 
-        if (car.GetComponent<Thunder>() != null)//idem
+        if (car.GetComponent<Thunder>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "ThunderValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "Damage") < 50)
                 WepondsName.Add("Thunder : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "Damage"));
@@ -471,7 +471,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Thunder : MAX");
         }
 
-        if (car.GetComponent<Missile2Lancher>() != null)//idem
+        if (car.GetComponent<Missile2Lancher>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "Missile2LancherValidation") > 0)//idem
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "MissilePrefab") < 60)
                 WepondsName.Add("Missile Launcher ( Ai Missile ) : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "MissilePrefab"));
@@ -479,7 +479,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Missile Launcher ( Ai Missile ) : MAX");
         }
 
-        if (car.GetComponent<MissileLancher>() != null)//idem
+        if (car.GetComponent<MissileLancher>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "MissileLancherValidation") > 0)//idem
         {
             bool other = false;
             if (EncryptedPlayerPrefs.GetInt(numeroCar + "UpgradeMissile") == 1)
@@ -526,7 +526,7 @@ public class UpgradeWeonds : MonoBehaviour
             }
         }
 
-        if (car.GetComponent<MachinGunLancher>() != null)//idem
+        if (car.GetComponent<MachinGunLancher>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "MachinGunLancherValidation") > 0)//idem
         {
             bool other = false;
             // This line is added whatever the missile track is, to mirror the ungated shell
@@ -582,7 +582,7 @@ public class UpgradeWeonds : MonoBehaviour
 
         }
 
-        if (car.GetComponent<BackInTime>() != null)
+        if (car.GetComponent<BackInTime>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "BackInTimeValidation") > 0)
         {
             if (EncryptedPlayerPrefs.GetFloat(numeroCar + "BackInTimeRecord") < 10)
                 WepondsName.Add("Rewind Time : " + EncryptedPlayerPrefs.GetFloat(numeroCar + "BackInTimeRecord"));
@@ -590,7 +590,7 @@ public class UpgradeWeonds : MonoBehaviour
                 WepondsName.Add("Rewind Time : MAX");
         }
 
-        if (car.GetComponent<TwinMissile>() != null)
+        if (car.GetComponent<TwinMissile>() != null && EncryptedPlayerPrefs.GetInt(numeroCar + "TwinMissileValidation") > 0)
         {
             bool other = false;
             if (EncryptedPlayerPrefs.GetInt(numeroCar + "UpgradeMissile") == 1)

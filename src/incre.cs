@@ -84,6 +84,13 @@ public class incre : MonoBehaviour {
 			savecloud.UnlockLeaderBoard (EncryptedPlayerPrefs.GetInt ("troph"));
 		}
 
+		if (EncryptedPlayerPrefs.GetInt ("troph") < EncryptedPlayerPrefs.GetInt ("mytroph")) {
+
+			savecloud.OpenSave(true);
+
+			EncryptedPlayerPrefs.SetInt ("mytroph", EncryptedPlayerPrefs.GetInt ("troph"));
+		}
+
 
 	}
 

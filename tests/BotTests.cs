@@ -44,6 +44,19 @@ public class BotTests : GameTest
         return shots[0];
     }
 
+    // With the player gone and no other rival chosen, the bot holds its fire and roams again.
+    static void RoamsWhenTheTargetIsGone(Component bot, GameObject player, string bullet)
+    {
+        Object.Destroy(player);
+        Vector3 at = bot.transform.position;
+        for (int f = 0, n = Count(bullet); f < 100; f++, n = Count(bullet))
+        {
+            Host.Frame();
+            Assert.InRange(Count(bullet), 0, n);
+        }
+        Assert.True(Vector3.Distance(at, bot.transform.position) > 1);
+    }
+
     // Killed, the bot moves to a start position once and the flag clears.
     static void RespawnsOnce(Component bot)
     {
@@ -84,6 +97,7 @@ public class BotTests : GameTest
         Assert.InRange(Gap(bot, player), 9.9f, 10f);
         Faces(bot, player, 1);
         Assert.InRange(shot.Item2, 19.85f, 20f);
+        RoamsWhenTheTargetIsGone(bot, player, "Bot");
         RespawnsOnce(bot);
     }
 
@@ -148,6 +162,7 @@ public class BotTests : GameTest
         Assert.InRange(Gap(bot, player), 7.9f, 8f);
         Faces(bot, player, 1);
         Assert.InRange(shot.Item2, 19.85f, 20f);
+        RoamsWhenTheTargetIsGone(bot, player, "MG(Clone)");
 
         foreach (string tag in new[] { "damage", "damageplayer", "damage", "damageplayer", "damageplayer", "damageplayer" })
         {

@@ -53,7 +53,9 @@ public class CarTests : GameTest
     [Fact]
     public void StickSteersTheCarToTheAimDrivesAllWheelsBelowTopSpeedsShowsSphereAndSwapsEngineClips()
     {
-        GameObject car = Match(null);
+        const RigidbodyConstraints upright = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
+        GameObject car = Match(p => p.GetComponent<Rigidbody>().constraints = upright);
+        Assert.Equal(upright, car.GetComponent<Rigidbody>().constraints);
         foreach (var (x, z, seconds, heading) in new[] { (0.6f, 0.8f, 1f, 36.9f), (-0.8f, -0.6f, 2f, 233.1f), (0f, 0f, 0.04f, 233.1f) })
         {
             CrossPlatformInputManager.SetAxis("Horizontal", x);
@@ -279,14 +281,17 @@ public class CarTests : GameTest
     [Fact]
     public void AntiMissileSendsMissilesInFlightBackAtTheirShooter()
     {
-        GameObject car = Match(p =>
+        Action<GameObject> arm = p =>
         {
             AntiMissilePrefab anti = p.AddComponent<AntiMissilePrefab>();
             anti.hitNumber = 2;
             anti.ButtonName = "Anti";
             anti.Position = p.transform;
             anti.Explosion = Fx("Shield");
-        }, MatchScene.Car("Bot"));
+        };
+        GameObject botCar = MatchScene.Car("Bot");
+        arm(botCar);
+        GameObject car = Match(arm, botCar);
         Press("Anti");
         Assert.Equal(2, Pref("0AntiMissilePrefabCount"));
         Transform bot = Car("Bot").transform;
@@ -299,6 +304,9 @@ public class CarTests : GameTest
         Assert.Same(bot, missile.target);
         Assert.Equal(1, Pref("0AntiMissilePrefabCount"));
         Assert.Single(Named("Shield(Clone)"));
+        // The bot, on the same car, uses its own: the player keeps his charge.
+        Car("Bot").GetComponent<AntiMissilePrefab>().CmdSetFire();
+        Assert.Equal(1, Pref("0AntiMissilePrefabCount"));
     }
 
     [Fact]
@@ -354,27 +362,31 @@ public class CarTests : GameTest
             BackInTime back = p.AddComponent<BackInTime>();
             back.hitNumber = 2;
             back.ButtonName = "Back";
+            back.recordTime = 1;
             back.Body = MatchScene.Child(p, "Body").transform;
             back.Body.gameObject.AddComponent<Renderer>().sharedMaterial = new Material { color = Color.blue };
         });
         Transform t = car.transform;
         TankHealth h = car.GetComponent<TankHealth>();
         Material body = car.GetComponent<BackInTime>().Body.GetComponent<Renderer>().material;
+        // A point each physics step, kept for the 1 s record time: the rewind goes back 1 s at play speed.
+        t.position = new Vector3(7, 0, 7);
+        Host.Run(2);
         t.position = new Vector3(1, 0, 1);
-        Host.Run(0.6f);
+        Host.Run(1);
         t.position = new Vector3(-2, 0, 1);
         h.Damage(50, "Bot");
-        Host.Run(0.65f);
+        Host.Run(0.3f);
         Quaternion second = t.rotation;
         t.position = new Vector3(0, 0, -3);
         h.Damage(50, "Bot");
         CrossPlatformInputManager.SetButtonDown("Back");
         Host.Frame();
         Assert.Equal(Color.red, body.color);
-        Host.Frame();
+        Host.Run(0.2f);
         Assert.Equal((new Vector3(-2, 0, 1), 150f), (t.position, h.m_CurrentHealth));
         Assert.Equal(second, t.rotation);
-        Host.Run(0.1f);
+        Host.Run(1);
         Assert.Equal((new Vector3(1, 0, 1), 200f), (t.position, h.m_CurrentHealth));
         CrossPlatformInputManager.SetButtonUp("Back");
         Host.Frame();

@@ -224,6 +224,11 @@ public class MenuTests : GameTest
         Assert.Equal(4, PlayerPrefs.GetInt("MColor"));
         Assert.Equal(5, Advertisement.Shown);
         Assert.Same(music.clips[2], music.audio.lastOneShot);
+        Set("gems", 5);
+        Set("click", 0);
+        menu.ColorNow(5);
+        Assert.Equal(0, Get("gems"));
+        Assert.Equal(new[] { s[5] }, body.sharedMaterials);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -237,6 +242,7 @@ public class MenuTests : GameTest
         car.AddComponent<shield>();
         car.AddComponent<TwinMissile>();
         car.AddComponent<TankSmash>();
+        car.AddComponent<Thunder>();
         foreach (string weapon in new[] { "MGRotate", "Shield", "TwinMissile" }) Set("3" + weapon + "Validation", 1);
         Set("3UpgradeMissile", 1);
         EncryptedPlayerPrefs.SetFloat("3Shell", 149);
@@ -250,6 +256,12 @@ public class MenuTests : GameTest
         Assert.Equal("100", price.text);
         Assert.True(missileButton.activeSelf);
         Assert.Equal("true", EncryptedPlayerPrefs.GetString("UpgradeButton"));
+        // Car 2, on no missile track, hides the missile upgrade.
+        car.GetComponent<GrabGround>().numero = 2;
+        Wait();
+        Assert.False(missileButton.activeSelf);
+        car.GetComponent<GrabGround>().numero = 3;
+        Wait();
         Set("coins", 99);
         panel.UpgradeNumberClick();
         Assert.True(shop.activeSelf);
