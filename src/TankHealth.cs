@@ -264,8 +264,6 @@ public class TankHealth : NetworkBehaviour
         [param: In]
         set
         {
-            ref float local = ref m_CurrentHealth;
-            uint dirtyBit = 1u;
             // On a host the hook is called before the value is stored. The guard stops the hook's
             // own write from calling the hook again.
             if (NetworkServer.localClientActive && !base.syncVarHookGuard)
@@ -274,7 +272,7 @@ public class TankHealth : NetworkBehaviour
                 this.OnCurrentHealthChanged(value);
                 base.syncVarHookGuard = false;
             }
-            base.SetSyncVar<float>(value, ref local, dirtyBit);
+            base.SetSyncVar<float>(value, ref m_CurrentHealth, 1u);
         }
     }
 
@@ -287,7 +285,7 @@ public class TankHealth : NetworkBehaviour
         [param: In]
         set
         {
-            base.SetSyncVar<float>(value, ref this.currentHealth, (uint)2);
+            base.SetSyncVar<float>(value, ref this.currentHealth, 2u);
         }
     }
 
@@ -300,7 +298,7 @@ public class TankHealth : NetworkBehaviour
         [param: In]
         set
         {
-            base.SetSyncVar<bool>(value, ref this.m_ZeroHealthHappened, (uint)4);
+            base.SetSyncVar<bool>(value, ref this.m_ZeroHealthHappened, 4u);
         }
     }
 
@@ -419,7 +417,6 @@ public class TankHealth : NetworkBehaviour
     /// </summary>
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool flag;
         // A full update writes all three values with no mask, matching the initialState branch of
         // OnDeserialize.
         if (forceAll)
@@ -429,43 +426,43 @@ public class TankHealth : NetworkBehaviour
             writer.Write(this.m_ZeroHealthHappened);
             return true;
         }
-        bool flag2 = false;
+        bool wroteDirtyBits = false;
         if ((base.syncVarDirtyBits & 1) != 0)
         {
             // The mask is written only once, before the first changed value.
-            if (!flag2)
+            if (!wroteDirtyBits)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag2 = true;
+                wroteDirtyBits = true;
             }
             writer.Write(this.m_CurrentHealth);
         }
         if ((base.syncVarDirtyBits & 2) != 0)
         {
-            if (!flag2)
+            if (!wroteDirtyBits)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag2 = true;
+                wroteDirtyBits = true;
             }
             writer.Write(this.currentHealth);
         }
         if ((base.syncVarDirtyBits & 4) != 0)
         {
-            if (!flag2)
+            if (!wroteDirtyBits)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag2 = true;
+                wroteDirtyBits = true;
             }
             writer.Write(this.m_ZeroHealthHappened);
         }
-        if (flag = flag2)
+        if (wroteDirtyBits)
         {
-            return flag;
+            return true;
         }
         // With nothing dirty, the mask is still written, because the reader always reads one. The
         // false result reports that no value was sent.
         writer.WritePackedUInt32(base.syncVarDirtyBits);
-        return flag;
+        return false;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)
@@ -478,17 +475,17 @@ public class TankHealth : NetworkBehaviour
         }
         else
         {
-            int num = (int)reader.ReadPackedUInt32();
-            if ((num & 1) != 0)
+            uint dirtyBits = reader.ReadPackedUInt32();
+            if ((dirtyBits & 1) != 0)
             {
                 // On clients, a health update goes through the hook so the bar is redrawn.
                 this.OnCurrentHealthChanged(reader.ReadSingle());
             }
-            if ((num & 2) != 0)
+            if ((dirtyBits & 2) != 0)
             {
                 this.currentHealth = reader.ReadSingle();
             }
-            if ((num & 4) != 0)
+            if ((dirtyBits & 4) != 0)
             {
                 this.m_ZeroHealthHappened = reader.ReadBoolean();
             }

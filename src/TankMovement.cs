@@ -187,8 +187,7 @@ public class TankMovement : NetworkBehaviour {
         for (int i = 0; i < 4; i++)
         if (!wheelCol[i].isGrounded)
         {
-            Vector3 position = (transform.position);
-            transform.position = position;
+            transform.position = transform.position;
         }
     }
 
@@ -292,34 +291,33 @@ public class TankMovement : NetworkBehaviour {
         set
         {
             // countDown is dirty bit 1. OnSerialize and OnDeserialize rely on that bit.
-            base.SetSyncVar<float>(value, ref this.countDown, (uint)1);
+            base.SetSyncVar<float>(value, ref this.countDown, 1u);
         }
     }
 
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool flag;
         if (forceAll)
         {
             writer.Write(this.countDown);
             return true;
         }
-        bool flag2 = false;
+        bool wroteDirtyBits = false;
         if ((base.syncVarDirtyBits & 1) != 0)
         {
-            if (!flag2)
+            if (!wroteDirtyBits)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag2 = true;
+                wroteDirtyBits = true;
             }
             writer.Write(this.countDown);
         }
-        if (flag = flag2)
+        if (wroteDirtyBits)
         {
-            return flag;
+            return true;
         }
         writer.WritePackedUInt32(base.syncVarDirtyBits);
-        return flag;
+        return false;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)
@@ -328,7 +326,7 @@ public class TankMovement : NetworkBehaviour {
         {
             this.countDown = reader.ReadSingle();
         }
-        else if ((((int)reader.ReadPackedUInt32()) & 1) != 0)
+        else if ((reader.ReadPackedUInt32() & 1) != 0)
         {
             this.countDown = reader.ReadSingle();
         }
