@@ -121,7 +121,7 @@ public class AntiMissilePrefab : NetworkBehaviour
     {
         Vector3 pos = Position.position;
         pos.y = 0.6f;
-        ParticleSystem particleTank = Instantiate(Explosion, pos, Explosion.transform.rotation) as ParticleSystem;
+        ParticleSystem particleTank = Instantiate(Explosion, pos, Explosion.transform.rotation);
         particleTank.Play();
         Destroy(particleTank.gameObject, 1.5f);
     }

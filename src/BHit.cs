@@ -56,7 +56,7 @@ public class BHit : NetworkBehaviour
     void InstantiationParticle()
     {
 
-        ParticleSystem particleTank = Instantiate(Explosion, transform.position, Explosion.transform.rotation) as ParticleSystem;
+        ParticleSystem particleTank = Instantiate(Explosion, transform.position, Explosion.transform.rotation);
         particleTank.GetComponent<AudioSource>().Play();
         particleTank.Play();
         Destroy(particleTank.gameObject, .5f);

@@ -54,7 +54,7 @@ public class Flame : NetworkBehaviour {
 
 		ParticleSystem Bombe;
 
-		Bombe = Instantiate (bombe, shootPosi.position, shootPosi.rotation) as ParticleSystem;
+		Bombe = Instantiate (bombe, shootPosi.position, shootPosi.rotation);
 
 		Bombe.gameObject.name = this.GetComponent<CarName>().pName;
 

@@ -180,7 +180,7 @@ public class Invisible : NetworkBehaviour {
 
 
 
-		Color32 _color= (Color32)(button.GetComponent<Image>().color);
+		Color32 _color= button.GetComponent<Image>().color;
 
 		if (EncryptedPlayerPrefs.GetInt (numero + "InvisibleCount") > 0) 
 			_color.a=255;

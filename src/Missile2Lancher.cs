@@ -91,7 +91,7 @@ public class Missile2Lancher : NetworkBehaviour
 	{
 		shoot = true;
 		
-		Rigidbody mine = (Rigidbody)Instantiate (missile, shootPosi.position, shootPosi.rotation);
+		Rigidbody mine = Instantiate (missile, shootPosi.position, shootPosi.rotation);
 		mine.gameObject.name = GetComponent<CarName>().pName;
 		mine.velocity = shootPosi.up *10 ;
 	}

@@ -71,7 +71,7 @@ public class Missile2Prefab : NetworkBehaviour
 			ok=false;
 			for (int i = 0; i < positions.Length; i++)
 			{
-				GameObject mine = (GameObject)Instantiate (Missile, positions[i].position, positions[i].rotation);
+				GameObject mine = Instantiate (Missile, positions[i].position, positions[i].rotation);
 				mine.gameObject.name = gameObject.name;
 				
 				
@@ -82,7 +82,7 @@ public class Missile2Prefab : NetworkBehaviour
 	
 	void InstantiationParticle()
 	{
-		ParticleSystem explosion = (ParticleSystem)Instantiate (Explosion, positions[2].position,Explosion.transform.rotation);
+		ParticleSystem explosion = Instantiate (Explosion, positions[2].position,Explosion.transform.rotation);
 		explosion.GetComponent<AudioSource>().Play();
 		explosion.Play();
 		Destroy (explosion.gameObject, 1.5f); 

@@ -37,7 +37,7 @@ public class Missile3 : NetworkBehaviour
 	
 	void InstantiationParticle()
 	{
-		ParticleSystem explosion = (ParticleSystem)Instantiate (Explosion, transform.position,Explosion.transform.rotation);
+		ParticleSystem explosion = Instantiate (Explosion, transform.position,Explosion.transform.rotation);
 		AudioSource audios = explosion.GetComponent<AudioSource>();
 		AudioClip song = explosion.GetComponent<AudioSource>().clip;
 		audios.PlayOneShot(song);

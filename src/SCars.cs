@@ -54,7 +54,7 @@ public class SCars : NetworkBehaviour
         distancetoattack = 40;
         posi = GameObject.FindObjectsOfType<NetworkStartPosition>();
 		  p=Random.Range(0, posi.Length);
-        TheEnemys = GameObject.FindObjectsOfType<CarName>() as CarName[];
+        TheEnemys = GameObject.FindObjectsOfType<CarName>();
         TankH = gameObject.GetComponent<TankHealth>();
         // Requires a TankHealth on this object whose health canvas has a Canvas.
         TankH.m_HealthCanvas.GetComponent<Canvas>().pixelPerfect = false;
@@ -73,7 +73,7 @@ public class SCars : NetworkBehaviour
     void Me()
     {
 
-	  TheEnemys = GameObject.FindObjectsOfType<CarName>() as CarName[];
+	  TheEnemys = GameObject.FindObjectsOfType<CarName>();
     }
     void Update()
     {
@@ -95,7 +95,7 @@ public class SCars : NetworkBehaviour
 	 public void FindNearest(){
 		CarName nearestEnemy = null;
         float distance = Mathf.Infinity;
-        TheEnemys = GameObject.FindObjectsOfType<CarName>() as CarName[];
+        TheEnemys = GameObject.FindObjectsOfType<CarName>();
 		Length = TheEnemys.Length;
     	  for (int i = 0; i < Length; i++)
         {

@@ -660,7 +660,7 @@ public class UpgradeWeonds : MonoBehaviour
         {
             // The list is rebuilt on every tick, so MAX is never wrapped in colour tags twice. Any
             // name that contains the substring "MAX" would also be coloured.
-            if (WepondsName[I].ToString().Contains("MAX"))
+            if (WepondsName[I].Contains("MAX"))
                 WepondsName[I] = WepondsName[I].Replace("MAX", "<color=red>MAX</color>"); //format du text des armes UTILISE proprement aux textUI
             text.text += WepondsName[I] + "\n";   //ajout de retour ligne entre les item
         }
@@ -677,7 +677,7 @@ public class UpgradeWeonds : MonoBehaviour
         for (int I = 0; I < number; I++)//parcours de la liste
         {
             // Counts entries by the "MAX" substring, not by the actual values.
-            if (WepondsName[I].ToString().Contains("MAX"))//si ont trouve le mot MAX dans n'importe quelle arme
+            if (WepondsName[I].Contains("MAX"))//si ont trouve le mot MAX dans n'importe quelle arme
                 isMaximum = isMaximum + 1;//ont incremente isMaximum de 1
         }
         // With some lines not at MAX, this gives "true". When every line is MAX, or the list is
