@@ -12,7 +12,7 @@ public class Arrow : MonoBehaviour
     int count;
 
     public bool menu;
-    MenuScript network;
+    MenuScript menuScript;
 
     void Awake()
     {
@@ -29,7 +29,7 @@ public class Arrow : MonoBehaviour
         }
         else
         {
-            network = FindObjectOfType(typeof(MenuScript)) as MenuScript;
+            menuScript = FindObjectOfType(typeof(MenuScript)) as MenuScript;
             Affichage.sprite = images[EncryptedPlayerPrefs.GetInt("Arrow")];
         }
     }
@@ -48,7 +48,7 @@ public class Arrow : MonoBehaviour
             }
             else
             {
-                network.ShopCanvasActive(true);
+                menuScript.ShopCanvasActive(true);
             }
             
         }

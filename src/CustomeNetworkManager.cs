@@ -62,8 +62,8 @@ public class CustomeNetworkManager : NetworkManager
         else
         {
             EncryptedPlayerPrefs.SetString("Scenes", "Online");
-            var a = FindObjectOfType<CustomCameraControl>();
-            a.enabled = false;
+            var cameraControl = FindObjectOfType<CustomCameraControl>();
+            cameraControl.enabled = false;
             this.spawn.enabled = true;
             this.spawn.OnStartServerOn();
             playerPrefabIndex = 19;

@@ -22,27 +22,27 @@ public class Damage : NetworkBehaviour
     
     void OnCollisionEnter(Collision TheCollision)
     {
-        GameObject wut = TheCollision.gameObject;
-        TankHealth d = wut.GetComponent<TankHealth>();
-        BombeDamage b = wut.GetComponent<BombeDamage>();
+        GameObject hitObject = TheCollision.gameObject;
+        TankHealth tankHealth = hitObject.GetComponent<TankHealth>();
+        BombeDamage bombeDamage = hitObject.GetComponent<BombeDamage>();
         
    
 
-        if (d != null)
+        if (tankHealth != null)
         {
 
 
-            d.Damage(EncryptedPlayerPrefs.GetFloat(numero + "Damage"), name);
+            tankHealth.Damage(EncryptedPlayerPrefs.GetFloat(numero + "Damage"), name);
             Destroy(gameObject);
         }
 
-        if (b != null)
+        if (bombeDamage != null)
         {
 
 
        
 
-            Destroy(wut);
+            Destroy(hitObject);
         }
         // Destroys the projectile 2 s after any contact, even without a hit.
         Destroy(gameObject,2);
@@ -66,8 +66,7 @@ public class Damage : NetworkBehaviour
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
       
-        bool result = false;
-        return result;
+        return false;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

@@ -13,7 +13,7 @@ public class Missile2Prefab : NetworkBehaviour
 	
 	
 	private bool ok;
-	private bool l;
+	private bool launched;
 	
 	
 	void Awake  ()
@@ -25,7 +25,7 @@ public class Missile2Prefab : NetworkBehaviour
 	{
 		count = 0.5f;
 		ok = false;
-		l= false;
+		launched= false;
 		
 		ValidationPrefs ();
 	} 
@@ -64,10 +64,10 @@ public class Missile2Prefab : NetworkBehaviour
 	
 	void InstantiateMissiles()
 	{
-		if(ok && !l)
+		if(ok && !launched)
 		{
 			InstantiationParticle();
-			l=true;
+			launched=true;
 			ok=false;
 			for (int i = 0; i < positions.Length; i++)
 			{

@@ -47,11 +47,11 @@ public class Missile3 : NetworkBehaviour
 	
 	void OnCollisionEnter (Collision TheCollision)
 	{
-		GameObject tester = TheCollision.gameObject;
-		TankHealth tester2 = tester.GetComponent<TankHealth> ();
-		if (tester2 != null) 
+		GameObject hitObject = TheCollision.gameObject;
+		TankHealth tankHealth = hitObject.GetComponent<TankHealth> ();
+		if (tankHealth != null) 
 		{
-			tester2.Damage (EncryptedPlayerPrefs.GetFloat(numero + "Missile3"),gameObject.name);
+			tankHealth.Damage (EncryptedPlayerPrefs.GetFloat(numero + "Missile3"),gameObject.name);
 			
 		}
 		

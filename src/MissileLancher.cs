@@ -95,41 +95,41 @@ public class MissileLancher : NetworkBehaviour
     }
     void test()
     {
-        UpgradeMissile m1 = missile.gameObject.GetComponent<UpgradeMissile>();
-        Missile3 m2 = missile.gameObject.GetComponent<Missile3>();
-        MissilePrefab m3 = missile.gameObject.GetComponent<MissilePrefab>();
-        if (m1 != null)
+        UpgradeMissile upgrade = missile.gameObject.GetComponent<UpgradeMissile>();
+        Missile3 missile3 = missile.gameObject.GetComponent<Missile3>();
+        MissilePrefab missilePrefab = missile.gameObject.GetComponent<MissilePrefab>();
+        if (upgrade != null)
         {
-            m1.numero = numero;
-            m1.Test();
-            if (m2.enabled)
+            upgrade.numero = numero;
+            upgrade.Test();
+            if (missile3.enabled)
             {
-                m2.numero = numero;
-                m2.ValidationPrefs();
+                missile3.numero = numero;
+                missile3.ValidationPrefs();
             }
-            if (m3.enabled)
+            if (missilePrefab.enabled)
             {
-                m3.numero = numero;
-                m3.ValidationPrefs();
+                missilePrefab.numero = numero;
+                missilePrefab.ValidationPrefs();
             }
             return;
         }
-        if (m2 != null)
+        if (missile3 != null)
         {
-            m2.numero = numero;
-            m2.ValidationPrefs();
+            missile3.numero = numero;
+            missile3.ValidationPrefs();
         }
-        if (m3 != null)
+        if (missilePrefab != null)
         {
-            m3.numero = numero;
-            m3.ValidationPrefs();
+            missilePrefab.numero = numero;
+            missilePrefab.ValidationPrefs();
         }
         return;
     }
     void Init()
     {
-        ButtonHandler[] b = FindObjectsOfType<ButtonHandler>();
-        foreach (var item in b)
+        ButtonHandler[] buttons = FindObjectsOfType<ButtonHandler>();
+        foreach (var item in buttons)
         {
             if (item.Name == ButtonName)
             {

@@ -45,7 +45,7 @@ public class MissilePrefab : NetworkBehaviour
     {
         CarName closestEnnemy = null;
 
-        float ClosestDstSqr = float.PositiveInfinity;
+        float ClosestDistance = float.PositiveInfinity;
         for (int i = 0; i < Length; i++)
         {
 
@@ -56,11 +56,11 @@ public class MissilePrefab : NetworkBehaviour
                 continue;
             }
 
-            float EnnemysqrDistance = Vector3.Distance(transform.position, Ennemy.transform.position);
-            if (closestEnnemy == null || EnnemysqrDistance < ClosestDstSqr)
+            float EnnemyDistance = Vector3.Distance(transform.position, Ennemy.transform.position);
+            if (closestEnnemy == null || EnnemyDistance < ClosestDistance)
             {
                 closestEnnemy = Ennemy;
-                ClosestDstSqr = EnnemysqrDistance;
+                ClosestDistance = EnnemyDistance;
 
                 target = closestEnnemy.transform;
 
@@ -79,9 +79,9 @@ public class MissilePrefab : NetworkBehaviour
     }
     void OnCollisionEnter(Collision TheCollision)
     {
-        GameObject gameObjetc = TheCollision.gameObject;
+        GameObject hitObject = TheCollision.gameObject;
 
-        TankHealth TH = gameObjetc.GetComponent<TankHealth>();
+        TankHealth TH = hitObject.GetComponent<TankHealth>();
         
         if (TH != null)
         {
